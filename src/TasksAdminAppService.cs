@@ -186,8 +186,15 @@ public class TasksAdminAppService : ScheduledTaskAppService, ITasksAdminAppServi
         // runs.
         var job = await _jobsRepository.FirstOrDefaultAsync(x => x.Id == task.JobId).ConfigureAwait(false);
         if (job == null) throw new DataNotExistsErrorException(nameof(job));
-        // The schedule request is built from the task as currently stored, before the input values
-        // are applied.
+        // The schedule under the stored Id and GroupId is removed first, so a changed GroupId leaves
+        // nothing running under the old key.
+        await _schedulersAdminAppService.DeleteTaskScheduleAsync(task.Id, task.GroupId).ConfigureAwait(false);
+        task = await _tasksManger.UpdateAsync(task, input.Title, input.GroupId, input.Cron, input.Synopsis,
+            input.BeginTime, input.EndTime,
+            input.TriggerType, input.RepeatCount, input.IntervalSecond, input.JobParams, input.Sort).ConfigureAwait(false);
+        task = await _tasksRepository.UpdateAsync(task).ConfigureAwait(false);
+        // The schedule request is built from the updated task, so the scheduler receives the new values.
+        // If scheduling throws, the unit of work saves nothing.
         var createTaskScheduleRequestDto = new CreateTaskScheduleRequestDto
         {
             AssemblyName = job.AssemblyName,
@@ -203,13 +210,7 @@ public class TasksAdminAppService : ScheduledTaskAppService, ITasksAdminAppServi
             RepeatCount = task.RepeatCount,
             TriggerType = task.TriggerType
         };
-        // The scheduler is called before the new values are saved. Reordering these steps would
-        // change which values the scheduler receives.
         await _schedulersAdminAppService.CreateTaskScheduleAsync(createTaskScheduleRequestDto).ConfigureAwait(false);
-        task = await _tasksManger.UpdateAsync(task, input.Title, input.GroupId, input.Cron, input.Synopsis,
-            input.BeginTime, input.EndTime,
-            input.TriggerType, input.RepeatCount, input.IntervalSecond, input.JobParams, input.Sort).ConfigureAwait(false);
-        task = await _tasksRepository.UpdateAsync(task).ConfigureAwait(false);
         response = ObjectMapper.Map<Tasks, TasksCreateResponseDto>(task);
         return response;
     }
