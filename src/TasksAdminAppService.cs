@@ -186,9 +186,7 @@ public class TasksAdminAppService : ScheduledTaskAppService, ITasksAdminAppServi
         // runs.
         var job = await _jobsRepository.FirstOrDefaultAsync(x => x.Id == task.JobId).ConfigureAwait(false);
         if (job == null) throw new DataNotExistsErrorException(nameof(job));
-        // The schedule under the stored Id and GroupId is removed first, so a changed GroupId leaves
-        // nothing running under the old key.
-        await _schedulersAdminAppService.DeleteTaskScheduleAsync(task.Id, task.GroupId).ConfigureAwait(false);
+        var storedGroupId = task.GroupId;
         task = await _tasksManger.UpdateAsync(task, input.Title, input.GroupId, input.Cron, input.Synopsis,
             input.BeginTime, input.EndTime,
             input.TriggerType, input.RepeatCount, input.IntervalSecond, input.JobParams, input.Sort).ConfigureAwait(false);
@@ -211,6 +209,10 @@ public class TasksAdminAppService : ScheduledTaskAppService, ITasksAdminAppServi
             TriggerType = task.TriggerType
         };
         await _schedulersAdminAppService.CreateTaskScheduleAsync(createTaskScheduleRequestDto).ConfigureAwait(false);
+        // A changed GroupId moves the schedule to a new key: the one under the stored key is removed only once
+        // the new one is in place, so a failed edit leaves the task running as stored.
+        if (storedGroupId != task.GroupId)
+            await _schedulersAdminAppService.DeleteTaskScheduleAsync(task.Id, storedGroupId).ConfigureAwait(false);
         response = ObjectMapper.Map<Tasks, TasksCreateResponseDto>(task);
         return response;
     }

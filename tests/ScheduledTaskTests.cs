@@ -105,7 +105,7 @@ public class ScheduledTaskTests : IClassFixture<ScheduledTaskFactory>
     }
 
     [Fact]
-    public async Task An_edit_reaches_the_scheduler_and_a_task_moved_to_another_group_stops_once_deleted()
+    public async Task An_edit_reaches_the_scheduler_a_failed_edit_keeps_it_running_and_a_task_moved_to_another_group_stops_once_deleted()
     {
         var job = await CreateJobAsync(NewName(), JobsStatus.Normal);
         var task = await CreateTaskAsync(job.Id, Guid.NewGuid(), jobParams: "before");
@@ -114,6 +114,13 @@ public class ScheduledTaskTests : IClassFixture<ScheduledTaskFactory>
         var edit = NewTask(job.Id, Guid.NewGuid(), jobParams: "after");
         (await _client.PutAsJsonAsync($"/api/admin/tasks/{task.Id}", edit)).EnsureSuccessStatusCode();
         await WaitForAsync(() => RecordingJob.RunsOf(task.Id).Contains("after"));
+
+        var badEdit = NewTask(job.Id, Guid.NewGuid(), jobParams: "bad cron");
+        badEdit.TriggerType = TriggerType.Cron;
+        badEdit.Cron = "not a cron";
+        Assert.False((await _client.PutAsJsonAsync($"/api/admin/tasks/{task.Id}", badEdit)).IsSuccessStatusCode);
+        var runsAfterBadEdit = RecordingJob.RunsOf(task.Id).Length;
+        await WaitForAsync(() => RecordingJob.RunsOf(task.Id).Length > runsAfterBadEdit + 1);
 
         (await _client.DeleteAsync($"/api/admin/tasks/{task.Id}")).EnsureSuccessStatusCode();
         await Task.Delay(500);
