@@ -21,21 +21,21 @@ public class TasksAdminAppService : ScheduledTaskAppService, ITasksAdminAppServi
     private readonly ITasksRepository _tasksRepository;
     private readonly ITaskGroupsRepository _tasksGroupsRepository;
     private readonly ISchedulersAdminAppService _schedulersAdminAppService;
-    private readonly TasksManager _tasksManger;
+    private readonly TasksManager _tasksManager;
     private readonly IJobsRepository _jobsRepository;
     private readonly IScheduler _scheduler;
 
     public TasksAdminAppService(ITasksRepository tasksRepository,
         ITaskGroupsRepository taskGroupsRepository,
         ISchedulersAdminAppService schedulersAdminAppService,
-        TasksManager tasksManger,
+        TasksManager tasksManager,
         IJobsRepository jobsRepository,
         ISchedulerFactory stdSchedulerFactory)
     {
         _tasksRepository = tasksRepository;
         _tasksGroupsRepository = taskGroupsRepository;
         _schedulersAdminAppService = schedulersAdminAppService;
-        _tasksManger = tasksManger;
+        _tasksManager = tasksManager;
         _jobsRepository = jobsRepository;
         // Blocks on the factory once, in the constructor, so a single scheduler instance is kept
         // for the life of this service.
@@ -62,8 +62,8 @@ public class TasksAdminAppService : ScheduledTaskAppService, ITasksAdminAppServi
         var queryAble =
             from t in tasksQueryable
             join g in tasksGroupQueryable
-                on t.GroupId equals g.Id into log1
-            from g in log1.DefaultIfEmpty()
+                on t.GroupId equals g.Id into groups
+            from g in groups.DefaultIfEmpty()
             select new
             {
                 tasks = t,
@@ -135,7 +135,7 @@ public class TasksAdminAppService : ScheduledTaskAppService, ITasksAdminAppServi
         var job = await _jobsRepository.FirstOrDefaultAsync(x => x.Id == input.JobId).ConfigureAwait(false);
         if (job == null) throw new DataNotExistsErrorException(nameof(job));
         //创建任务基础信息
-        var task = await _tasksManger.CreateAsync(
+        var task = await _tasksManager.CreateAsync(
             input.SiteId,
             input.ChannelId,
             input.Title,
@@ -187,7 +187,7 @@ public class TasksAdminAppService : ScheduledTaskAppService, ITasksAdminAppServi
         var job = await _jobsRepository.FirstOrDefaultAsync(x => x.Id == task.JobId).ConfigureAwait(false);
         if (job == null) throw new DataNotExistsErrorException(nameof(job));
         var storedGroupId = task.GroupId;
-        task = await _tasksManger.UpdateAsync(task, input.Title, input.GroupId, input.Cron, input.Synopsis,
+        task = await _tasksManager.UpdateAsync(task, input.Title, input.GroupId, input.Cron, input.Synopsis,
             input.BeginTime, input.EndTime,
             input.TriggerType, input.RepeatCount, input.IntervalSecond, input.JobParams, input.Sort).ConfigureAwait(false);
         task = await _tasksRepository.UpdateAsync(task).ConfigureAwait(false);
