@@ -30,8 +30,6 @@ namespace QuaviNia.XTime.ScheduledTask.BackGroundTask
 
         public virtual async Task<PagedResultDto<JobsPageResponseDto>> GetPageAsync(JobsPageRequestDto input)
         {
-            var response = new PagedResultDto<JobsPageResponseDto>();
-            
             var requestDto = new PagedAndSortedResultRequestDto();
             requestDto.MaxResultCount = input.PageSize;
             requestDto.SkipCount = input.GetSkipCount();
@@ -71,7 +69,7 @@ namespace QuaviNia.XTime.ScheduledTask.BackGroundTask
                     }
                 }
             }
-            response = new PagedResultDto<JobsPageResponseDto>(count, dtos);
+            var response = new PagedResultDto<JobsPageResponseDto>(count, dtos);
             return response;
         }
 

@@ -29,7 +29,6 @@ public class TaskGroupsAdminAppService : ScheduledTaskAppService, ITaskGroupsAdm
 
     public virtual async Task<PagedResultDto<TaskGroupsPageResponseDto>> GetPageAsync(TaskGroupsPageRequestDto input)
     {
-        var response = new PagedResultDto<TaskGroupsPageResponseDto>();
         var requestDto = new PagedAndSortedResultRequestDto
         {
             MaxResultCount = input.PageSize,
@@ -45,7 +44,7 @@ public class TaskGroupsAdminAppService : ScheduledTaskAppService, ITaskGroupsAdm
         var count = query.Count();
         var list = query.PageBy(requestDto).ToList();
         var dtos = ObjectMapper.Map<List<TaskGroups>, List<TaskGroupsPageResponseDto>>(list);
-        response = new PagedResultDto<TaskGroupsPageResponseDto>(count, dtos);
+        var response = new PagedResultDto<TaskGroupsPageResponseDto>(count, dtos);
         return response;
     }
 

@@ -48,7 +48,6 @@ public class TasksAdminAppService : ScheduledTaskAppService, ITasksAdminAppServi
     [UnitOfWork]
     public virtual async Task<PagedResultDto<TasksPageResponseDto>> GetTaskPageAsync(TasksPageRequestDto input)
     {
-        var response = new PagedResultDto<TasksPageResponseDto>();
         var requestDto = new PagedAndSortedResultRequestDto
         {
             MaxResultCount = input.PageSize,
@@ -93,7 +92,7 @@ public class TasksAdminAppService : ScheduledTaskAppService, ITasksAdminAppServi
 
             return taskDto;
         }).ToList();
-        response = new PagedResultDto<TasksPageResponseDto>(count, dtos);
+        var response = new PagedResultDto<TasksPageResponseDto>(count, dtos);
         return response;
     }
 
@@ -117,10 +116,9 @@ public class TasksAdminAppService : ScheduledTaskAppService, ITasksAdminAppServi
     [UnitOfWork]
     public async Task<TasksDto> GetTaskAsync(Guid id)
     {
-        var response = new TasksDto();
         var task = await _tasksRepository.FirstOrDefaultAsync(s => s.Id == id).ConfigureAwait(false);
         if (task == null) throw new DataNotExistsErrorException(nameof(task));
-        response = ObjectMapper.Map<Tasks, TasksDto>(task);
+        var response = ObjectMapper.Map<Tasks, TasksDto>(task);
         return response;
     }
 
@@ -178,7 +176,6 @@ public class TasksAdminAppService : ScheduledTaskAppService, ITasksAdminAppServi
     [UnitOfWork]
     public async Task<TasksCreateResponseDto> UpdateTaskAsync(Guid id, TasksUpdateRequestDto input)
     {
-        var response = new TasksCreateResponseDto();
         var task = await _tasksRepository.FirstOrDefaultAsync(x => x.Id == id).ConfigureAwait(false);
         if (task == null) throw new DataNotExistsErrorException(nameof(task));
 
@@ -213,7 +210,7 @@ public class TasksAdminAppService : ScheduledTaskAppService, ITasksAdminAppServi
         // the new one is in place, so a failed edit leaves the task running as stored.
         if (storedGroupId != task.GroupId)
             await _schedulersAdminAppService.DeleteTaskScheduleAsync(task.Id, storedGroupId).ConfigureAwait(false);
-        response = ObjectMapper.Map<Tasks, TasksCreateResponseDto>(task);
+        var response = ObjectMapper.Map<Tasks, TasksCreateResponseDto>(task);
         return response;
     }
 
